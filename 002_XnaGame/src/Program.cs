@@ -1,0 +1,30 @@
+using System;
+
+namespace XnaGame
+{
+#if WINDOWS || XBOX
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            try
+            {
+                using (Game1 game = new Game1())
+                {
+                    game.Run();
+                }
+            }
+            catch(Exception e)
+            {
+                Console.WriteLine(e.Message);
+                Console.WriteLine(e.InnerException);
+                Console.WriteLine(e.StackTrace);
+            }
+            
+        }
+    }
+#endif
+}
