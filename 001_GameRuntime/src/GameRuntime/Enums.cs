@@ -207,4 +207,42 @@ namespace GameRuntime
         タスク = 1,
         ｽｸﾘﾌﾟﾄ = 2,
     }
+
+    /// <summary>
+    /// システム変数のインデックス (VAR_IDX_SYSTEM と同じ位置)
+    /// </summary>
+    public enum SystemVar
+    {
+        SCORE = (int)VAR_IDX_SYSTEM.MEM_CUR_SCORE,
+        ISTRIAL = (int)VAR_IDX_SYSTEM.INTERRUPT_TRIAL_FLG,
+        FRAG = (int)VAR_IDX_SYSTEM.INTERRUPT,
+    }
+
+    /// <summary>
+    /// タスク変数のインデックス (VAR_IDX_TASK と同じ位置)
+    /// </summary>
+    public enum MouseVarTask
+    {
+        CHARCOUNT = (int)VAR_IDX_TASK.OBJECT_COUNT,
+        CUR_KEY_PUSH = (int)VAR_IDX_TASK.PRESS_PAUSE,
+        MOUSE_X = (int)VAR_IDX_TASK.MOUSE_X,
+        MOUSE_Y = (int)VAR_IDX_TASK.MOUSE_Y,
+    }
+
+    /// <summary>
+    /// ボーナスゲームのタスク変数のインデックス
+    /// </summary>
+    public enum BonusVar
+    {
+        DROP = 7,
+    }
+
+    /// <summary>
+    /// ボーナスゲームからの割り込み要求 (SYS_INTERRUPT の値)
+    /// </summary>
+    public enum VarFrag
+    {
+        CHANGESCENE = (int)SYS_INTERRUPT.REQ_GAME_PAUSE_START,
+        GAMEOVER = (int)SYS_INTERRUPT.REQ_SWITCH_SD,
+    }
 }

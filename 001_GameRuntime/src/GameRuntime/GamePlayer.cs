@@ -203,7 +203,7 @@ namespace GameRuntime
             // Slot 25 of the system variables is a mailbox for one-shot requests from scripts; it
             // is cleared after handling.
             SYS_INTERRUPT state = (SYS_INTERRUPT)GameTaskService.VarSystem[25];
-            if (state != SYS_INTERRUPT.REQ_NOP)
+            if (state != SYS_INTERRUPT.REQ_NONE)
             {
                 switch (state)
                 {
@@ -320,7 +320,7 @@ namespace GameRuntime
                         break;
                 }
                 // The request is cleared after one handling, so each request acts only once.
-                GameTaskService.VarSystem[25] = (int)SYS_INTERRUPT.REQ_NOP;
+                GameTaskService.VarSystem[25] = (int)SYS_INTERRUPT.REQ_NONE;
             }
 
             // システムの更新

@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using GameRuntime;
 using System.Collections.Generic;
@@ -315,9 +314,9 @@ namespace Screen.UI
             // フェードイン、フェードアウト時の初期値をセッションのみのスコープで保持するようにする。
             if (TransitionPosition <= 0)
             {
-                orgForeColor = new Color(ForeColor.R, ForeColor.G, ForeColor.B, 0);
+                orgForeColor = new Color(ForeColor.R, ForeColor.G, ForeColor.B, (byte)0);
                 trgForeColor = ForeColor;
-                orgBackColor = new Color(BackColor.R, BackColor.G, BackColor.B, 0);
+                orgBackColor = new Color(BackColor.R, BackColor.G, BackColor.B, (byte)0);
                 trgBackColor = BackColor;
             }
             if (EnableFadeAlpha)

@@ -182,7 +182,7 @@ namespace Script.Screen
             // スプライトバッチ
             float transAlpha = 1.0f - TransitionPosition;
             SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
-            SpriteFont sprite = this.ScreenManager.Sprite;
+            SpriteSheet sprite = this.ScreenManager.Sprite;
             spriteBatch.Begin();
 
             // タイトル

@@ -8,7 +8,6 @@ using Screen;
 using Screen.Input;
 using GameRuntime;
 using System.Globalization;
-using GameRuntime.Script.Command;
 
 namespace Script.Screen
 {

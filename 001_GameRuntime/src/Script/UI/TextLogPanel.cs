@@ -6,7 +6,7 @@ namespace Script.UI
     /// <summary>
     /// Frameless history panel of text entries that scrolls page-wise without a selection.
     /// </summary>
-    public class TextLogPanel : Screen.UI.ListPanel
+    public class TextLogPanel : global::Screen.UI.ListPanel
     {
         const int MAX_LOG_SIZE = 100;
         const int LIST_VIEW_SIZE = 20;
@@ -43,7 +43,7 @@ namespace Script.UI
             base.Update(gameTime, isFocused);
 
             // Clears the focus the base update set, so no log line appears selected.
-            foreach (Screen.UI.UIComponent item in Items)
+            foreach (global::Screen.UI.UIComponent item in Items)
             {
                 item.IsFocused = false;
             }
