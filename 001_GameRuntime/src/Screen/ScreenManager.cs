@@ -141,6 +141,7 @@ namespace Screen
             // text.
             this.font.DefaultCharacter = '*';
             this.sprite = content.Load<SpriteSheet>("Sprite/System");
+            UI.UIComponent.Sprite = this.sprite;
             this.spriteBatch = new SpriteBatch(GraphicsDevice);
             // This 1x1 white texture is stretched and tinted by FadeBackBufferToBlack.
             this.blankTexture = new Texture2D(GraphicsDevice, 1, 1);
@@ -394,8 +395,7 @@ namespace Screen
 
 
         /// <summary>
-        /// This returns null rather than the dialog. The result comes back through
-        /// ExitGameSelected.
+        /// Returns the dialog it shows; the choice comes back through ExitGameSelected.
         /// </summary>
         public GameScreen ExitGame()
         {
@@ -411,7 +411,7 @@ namespace Screen
             // register the dialog
             AddScreen(sd, ControllingPlayer);
 
-            return null;
+            return sd;
         }
 
         void ExitGameSelected(Object sender, SelectEntryEventArgs evt)

@@ -82,6 +82,7 @@ namespace Script.Screen
 		{
 			base.LoadContent();
 			
+			engine.EnableDemoMode = EnableDemoMode;
 			engine.Initialize(this, scriptName);
 
 			// セーブデータ
