@@ -58,7 +58,11 @@ namespace Screen
             {
                 this.menuList.AddComponent(new ListEntry(items[i], font, new Rectangle(16, 16, 100, 30), UIAlignment.TopLeft, Vector2.Zero, Color.White, Color.Black, transmsec, transmsec, new Vector2(0f, -30f * i)));
             }
-            this.menuList.SelectionIdx = MathHelper.Clamp(selectedIdx, 0, items.Count - 1);
+            // 最初の選択位置まで送る (表示範囲も合わせて動く)
+            for (int i = 0; i < selectedIdx && i < items.Count - 1; i++)
+            {
+                this.menuList.NextItem();
+            }
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)

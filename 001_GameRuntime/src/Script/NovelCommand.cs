@@ -255,7 +255,7 @@ namespace Script
                 }
             }
             msgLineCount++;
-            orgMessage.AppendLine(line);
+            orgMessage.Append(line).Append("\r\n");
             // Keeps Message identical to orgMessage after each addition.
             Message = new StringBuilder();
             Message.Append(orgMessage);
