@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+
+namespace GameRuntime.Tests
+{
+    /// <summary>Steps a game frame by frame and presses keys on its keyboard, as a player would.</summary>
+    static class GameHarness
+    {
+        static List<Keys> PressedKeys
+        {
+            get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+        }
+
+        /// <summary>Under Xvfb no window manager gives the window focus; a game only takes input when active.</summary>
+        public static void Activate(Game game)
+        {
+            object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+            platform.GetType().GetProperty("IsActive").SetValue(platform, true);
+        }
+
+        public static void Frames(Game game, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                game.RunOneFrame();
+            }
+        }
+
+        /// <summary>Holds the keys down for one frame, then lets them go for another.</summary>
+        public static void Press(Game game, params Keys[] keys)
+        {
+            PressedKeys.AddRange(keys);
+            game.RunOneFrame();
+            foreach (Keys key in keys) PressedKeys.Remove(key);
+            game.RunOneFrame();
+        }
+    }
+}
