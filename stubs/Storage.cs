@@ -1,26 +1,16 @@
-// Stand-in for Microsoft.Xna.Framework.Storage, which MonoGame lacks. The console's storage selector becomes
-// this machine's user data folder: the selector completes at once and hands back a device for that folder.
+// Stand-in for Microsoft.Xna.Framework.Storage, which MonoGame lacks. There is no console storage selector here:
+// the selector completes at once and hands back the one device this machine has. SaveData keeps its files in
+// isolated storage, so the device carries nothing more.
 using System;
-using System.IO;
 using System.Threading;
 
 namespace Microsoft.Xna.Framework.Storage
 {
     public sealed class StorageDevice
     {
-        /// <summary>The folder that holds this device's files.</summary>
-        public string RootPath { get; private set; }
-
-        StorageDevice(string rootPath)
-        {
-            RootPath = rootPath;
-        }
-
         public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
-            string root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "XnaGame", player.ToString());
-            Directory.CreateDirectory(root);
-            SelectorResult result = new SelectorResult(state, new StorageDevice(root));
+            SelectorResult result = new SelectorResult(state);
             if (callback != null)
             {
                 callback(result);
@@ -35,10 +25,10 @@ namespace Microsoft.Xna.Framework.Storage
 
         sealed class SelectorResult : IAsyncResult
         {
-            public SelectorResult(object state, StorageDevice device)
+            public SelectorResult(object state)
             {
                 AsyncState = state;
-                Device = device;
+                Device = new StorageDevice();
             }
 
             public StorageDevice Device { get; private set; }

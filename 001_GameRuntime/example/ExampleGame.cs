@@ -16,6 +16,7 @@ namespace Example
     {
         public ScreenManager ScreenManager { get; private set; }
         public ScriptEngine Engine { get; private set; }
+        VibrationManager vibration;
 
         public ExampleGame()
         {
@@ -38,7 +39,8 @@ namespace Example
 
             ScreenManager = new ScreenManager(this);
             Components.Add(ScreenManager);
-            Components.Add(new VibrationManager(this));
+            vibration = new VibrationManager(this);
+            Components.Add(vibration);
             ScriptTitleScreen.SCREEN_MANAGER = ScreenManager;
             ScriptPauseMenuScreen.SCREEN_MANAGER = ScreenManager;
             ScriptEngineConfigScreen.SCREEN_MANAGER = ScreenManager;
@@ -62,6 +64,13 @@ namespace Example
             }
             AudioManager.LoadSong("Audio/TITLE", "TITLE");
             ShowTitle();
+        }
+
+        protected override void Update(GameTime gameTime)
+        {
+            // The config screen stores the On/Off row: "0" is on.
+            vibration.EnableVibration = StrageManager.SaveData.GetValue("conf.vibration.enable") != "1";
+            base.Update(gameTime);
         }
 
         static void SetDefault(string key, string value)
@@ -94,10 +103,10 @@ namespace Example
             MessageTable.AddMessage("Pause.ReturnGame", "ゲームに戻る", "Return to Game");
             MessageTable.AddMessage("Pause.ReturnTitle", "タイトルに戻る", "Return to Title");
             MessageTable.AddMessage("Pause.ExitGame", "ゲームを終了する", "Exit Game");
-            MessageTable.AddMessage("Config.MessageSpeed", "メッセージ速度", "Message Speed");
-            MessageTable.AddMessage("Config.BgmVolume", "BGM音量", "BGM Volume");
-            MessageTable.AddMessage("Config.SeVolume", "SE音量", "SE Volume");
-            MessageTable.AddMessage("Config.Vibration", "振動", "Vibration");
+            MessageTable.AddMessage("Config.MessageSpeed", "メッセージ速度  {0}", "Message Speed  {0}");
+            MessageTable.AddMessage("Config.BgmVolume", "BGM音量  {0}", "BGM Volume  {0}");
+            MessageTable.AddMessage("Config.SeVolume", "SE音量  {0}", "SE Volume  {0}");
+            MessageTable.AddMessage("Config.Vibration", "振動  {0}", "Vibration  {0}");
             MessageTable.AddMessage("Config.On", "オン", "On");
             MessageTable.AddMessage("Config.Off", "オフ", "Off");
             MessageTable.AddMessage("Speed.Slow", "遅い", "Slow");

@@ -51,11 +51,11 @@ namespace GameRuntime.Tests
         }
 
         /// <summary>Press start, then walk down the title menu to the given entry and choose it.</summary>
-        void Choose(int entry)
+        void Choose(int entry, int framesAfter = 40)
         {
             Press(Keys.Enter, 15);
             for (int i = 0; i < entry; i++) Press(Keys.Down);
-            Press(Keys.Enter, 40);
+            Press(Keys.Enter, framesAfter);
         }
 
         string Message { get { return game.Engine.CurMessage.ToString(); } }
@@ -132,17 +132,18 @@ namespace GameRuntime.Tests
         [Fact]
         public void ConfigKeepsTheChosenBgmVolume()
         {
+            int volume = int.Parse(StrageManager.SaveData.GetValue("conf.bgm.volume"));
             Choose(4);
             Assert.IsType<ScriptEngineConfigScreen>(Top);
             Press(Keys.Down);
-            Press(Keys.Enter, 20);                       // BGM volume, now 80
+            Press(Keys.Enter, 20);                       // BGM volume: one step down
             Press(Keys.Up);
             Press(Keys.Enter, 20);
-            Assert.Equal("70", StrageManager.SaveData.GetValue("conf.bgm.volume"));
-            Press(Keys.Enter, 20);
+            Assert.Equal((volume - 10).ToString(), StrageManager.SaveData.GetValue("conf.bgm.volume"));
+            Press(Keys.Enter, 20);                       // and back up
             Press(Keys.Down);
             Press(Keys.Enter, 20);
-            Assert.Equal("80", StrageManager.SaveData.GetValue("conf.bgm.volume"));
+            Assert.Equal(volume.ToString(), StrageManager.SaveData.GetValue("conf.bgm.volume"));
         }
 
         [Fact]
@@ -171,6 +172,97 @@ namespace GameRuntime.Tests
             Assert.Equal(0, game.Engine.Flags[105]);
             Press(Keys.Enter, 20);
             Assert.Equal(5, game.Engine.Flags[105]);
+        }
+    
+
+        [Fact]
+        public void SaveDataIsStoredAndReadBackByANewRun()
+        {
+            StrageManager.SaveData.SetValue("499", "7");
+            Assert.True(StrageManager.SaveStrage());
+            SaveData nextRun = new SaveData("Example", "example.sav");
+            Assert.True(nextRun.Load());
+            Assert.Equal("7", nextRun.GetValue("499"));
+            Assert.Equal(StrageManager.SaveData.GetValue("conf.bgm.volume"), nextRun.GetValue("conf.bgm.volume"));
+            StrageManager.SaveData.SetValue("499", "0");
+            StrageManager.SaveStrage();
+        }
+
+        [Fact]
+        public void ScenarioSelectPlaysTheChosenSample()
+        {
+            game.ScreenManager.AddScreen(new ScenarioSelectScreen(game.Engine), null);
+            GameHarness.Frames(game, 20);
+            Press(Keys.Down);
+            Press(Keys.Enter, 40);
+            Assert.IsType<ScriptScreen>(Top);
+            Assert.Equal("Sample scenario 2.", Message);
+        }
+
+        [Fact]
+        public void EffectsScriptFiresItsEventAndVibratesThenGoesOnToAddScreen()
+        {
+            string fired = null;
+            ScriptAddScreenEventArgs added = null;
+            EventHandler<AnimationEventArgs> onEvent = (s, e) => fired = e.ID;
+            EventHandler<ScriptAddScreenEventArgs> onAdd = (s, e) => added = e;
+            game.Engine.ScriptEventFire += onEvent;
+            game.Engine.ScreenAdded += onAdd;
+            try
+            {
+                VibrationManager vibration = game.Components.OfType<VibrationManager>().Single();
+                System.Collections.IList tasks = (System.Collections.IList)typeof(VibrationManager)
+                    .GetField("vibrationTask", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vibration);
+                Choose(1, 0);
+                for (int i = 0; i < 60 && tasks.Count == 0; i++) game.RunOneFrame();
+                Assert.Single(tasks);                    // VIB, 0.5 s
+                GameHarness.Frames(game, 40);
+                Assert.Empty(tasks);
+                Assert.Equal("example", fired);
+                Assert.Equal("Effects played.", Message);
+                Press(Keys.Enter);
+                Press(Keys.Enter, 40);                   // SCRIPT: on to SCR_GAME3
+                Assert.Equal("Loop done.", Message);
+                Assert.Equal(3, game.Engine.Flags[100]);
+                Press(Keys.Enter);
+                Press(Keys.Enter, 5);
+                Assert.Equal("Example.ExampleInnerScreen", added.ScreenClassName);
+                Assert.Equal("param", added.Param);
+            }
+            finally
+            {
+                game.Engine.ScriptEventFire -= onEvent;
+                game.Engine.ScreenAdded -= onAdd;
+            }
+        }
+
+        [Fact]
+        public void DebugManagerLoadsItsFontAndWhiteTexture()
+        {
+            GameRuntime.Debug.DebugManager debug = new GameRuntime.Debug.DebugManager(game);
+            game.Components.Add(debug);
+            Assert.NotNull(debug.DebugFont);
+            Assert.Equal(1, debug.WhiteTexture.Width);
+            game.Components.Remove(debug);
+            game.Services.RemoveService(typeof(GameRuntime.Debug.DebugManager));
+        }
+
+        [Fact]
+        public void TaskEngineDrawsAndMovesAnImageFromCode()
+        {
+            TaskEngine task = new TaskEngine(Top, game.Content);
+            task.AddCommand(task.ParseScriptCmd("LOAD,chara,Texture/chara"));
+            ScriptCommand img = task.ParseScriptCmd("IMG,hero,chara,100,100");
+            task.AddCommand(img);
+            task.AddCommand(task.ParseScriptCmd("MOVE,hero,300,200,0.5"));
+            for (int i = 0; i < 40; i++)
+            {
+                task.Update(new Microsoft.Xna.Framework.GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
+            }
+            Assert.Equal(new Microsoft.Xna.Framework.Vector2(300, 200), ((Script.DrawCommand)img).Position);
+            game.ScreenManager.SpriteBatch.Begin();
+            task.Draw(game.ScreenManager.SpriteBatch, null);
+            game.ScreenManager.SpriteBatch.End();
         }
     }
 }

@@ -92,6 +92,7 @@ namespace GameRuntime
             // The list is created up front so the serialization struct never holds a null list.
             serData = new SerializeData();
             serData.Strings = new List<string>();
+            serializer = new XmlSerializer(typeof(SerializeData));
 
             // This is a virtual call made from the constructor, so an override runs before the
             // derived class's own constructor body.
@@ -114,8 +115,26 @@ namespace GameRuntime
         /// <returns></returns>
         public bool Save()
         {
-            // Reports success and does not touch storage.
             bool isSucce = true;
+            try
+            {
+                using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication())
+                {
+                    // 古いデータを消してから書き込む
+                    DeleteState(storage);
+                    storage.CreateDirectory(displayName);
+                    using (IsolatedStorageFileStream stream = storage.CreateFile(Path.Combine(displayName, FileName)))
+                    {
+                        Serializer.Serialize(stream, GetData());
+                    }
+                }
+                IsChanged = false;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                isSucce = false;
+            }
             return isSucce;
         }
 
@@ -125,9 +144,29 @@ namespace GameRuntime
         /// <returns></returns>
         public bool Load()
         {
-          
-            // Always reports success and leaves the current values unchanged.
-            return true;
+            try
+            {
+                using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication())
+                {
+                    // 保存データが無ければ今の値のまま
+                    string path = Path.Combine(displayName, FileName);
+                    if (!storage.FileExists(path))
+                    {
+                        return false;
+                    }
+                    using (IsolatedStorageFileStream stream = storage.OpenFile(path, FileMode.Open))
+                    {
+                        SetData((SerializeData)Serializer.Deserialize(stream));
+                    }
+                }
+                IsChanged = false;
+                return true;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                return false;
+            }
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace GameRuntime
     public static class StrageManager
     {
         /// <summary>
-        /// Set to null before each selector request and not assigned anywhere in this class.
+        /// Set to null before each selector request; GetDevice stores the selected device.
         /// </summary>
         private static StorageDevice device;
 
@@ -47,8 +47,7 @@ namespace GameRuntime
                 }
             }
 
-            // BeginShowSelector returns at once, and GetDevice does not set the device, so this
-            // check reads the value left after the reset above.
+            // The device is set by GetDevice when the selector completes.
             if (device == null)
             {
                 return false;
@@ -58,6 +57,7 @@ namespace GameRuntime
 
         static void GetDevice(IAsyncResult result)
         {
+            device = StorageDevice.EndShowSelector(result);
         }
 
         /// <summary>
