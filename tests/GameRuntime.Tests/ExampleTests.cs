@@ -21,9 +21,9 @@ namespace GameRuntime.Tests
             GameHarness.Activate(Game);
         }
 
+        /// <summary>The game is left to the process' end: disposing it shuts the sound device down for the next game.</summary>
         public void Dispose()
         {
-            Game.Dispose();
         }
     }
 
@@ -214,7 +214,7 @@ namespace GameRuntime.Tests
                 System.Collections.IList tasks = (System.Collections.IList)typeof(VibrationManager)
                     .GetField("vibrationTask", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vibration);
                 Choose(1, 0);
-                for (int i = 0; i < 60 && tasks.Count == 0; i++) game.RunOneFrame();
+                for (int i = 0; i < 60 && tasks.Count == 0; i++) GameHarness.Frame(game);
                 Assert.Single(tasks);                    // VIB, 0.5 s
                 GameHarness.Frames(game, 40);
                 Assert.Empty(tasks);

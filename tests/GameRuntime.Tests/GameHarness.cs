@@ -20,11 +20,20 @@ namespace GameRuntime.Tests
             platform.GetType().GetProperty("IsActive").SetValue(platform, true);
         }
 
+        static readonly MethodInfo RunUIThreadWork = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
+
+        /// <summary>One frame, with the graphics work that other threads left for this one, as Game.Run does.</summary>
+        public static void Frame(Game game)
+        {
+            game.RunOneFrame();
+            RunUIThreadWork.Invoke(null, null);
+        }
+
         public static void Frames(Game game, int count)
         {
             for (int i = 0; i < count; i++)
             {
-                game.RunOneFrame();
+                Frame(game);
             }
         }
 
@@ -32,9 +41,9 @@ namespace GameRuntime.Tests
         public static void Press(Game game, params Keys[] keys)
         {
             PressedKeys.AddRange(keys);
-            game.RunOneFrame();
+            Frame(game);
             foreach (Keys key in keys) PressedKeys.Remove(key);
-            game.RunOneFrame();
+            Frame(game);
         }
     }
 }

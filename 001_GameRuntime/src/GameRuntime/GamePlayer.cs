@@ -67,7 +67,7 @@ namespace GameRuntime
 
         public int ScreenSize { get; set; }
 
-        public bool IsJapanease { get; set; }
+        public bool IsJapanease { get { return GameTaskService.IsJapanase; } set { GameTaskService.IsJapanase = value; } }
 
         /// <summary>
         /// コンストラクタ
