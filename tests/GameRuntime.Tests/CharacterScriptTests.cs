@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameRuntime;
 using Xunit;
 
@@ -48,6 +49,60 @@ namespace GameRuntime.Tests
             Assert.False(state.IsDisposing);
             state.Update(Frame, Frame);
             Assert.True(state.IsDisposing);
+        }
+    
+        static CharacterState Rules(GameTaskService service, string script)
+        {
+            CharacterData data = GamePlayer.LoadCharactorScriptFile("Data/Rules.xml");
+            data.Initialize();
+            CharacterState state = new CharacterState(data);
+            state.CurrentScriptIdx = state.GetScriptIdx(script);
+            service.AddObject(state);
+            return state;
+        }
+
+        [Fact]
+        public void VariableBranchSetsAddsComparesAndJumps()
+        {
+            CharacterState state = Rules(new GameTaskService(), "OPS");
+            state.Update(Frame, Frame);
+            Assert.Equal(5, state.VarStat[0]);
+            state.Update(Frame, Frame);
+            Assert.Equal(8, state.VarStat[0]);
+            Assert.Equal(state.GetScriptIdx("JUMPED"), state.CurrentScriptIdx);   // 8 == 8
+            state.Update(Frame, Frame);
+            Assert.Equal(2, state.VarStat[1]);
+            Assert.Equal(state.GetScriptIdx("JUMPED"), state.CurrentScriptIdx);   // 2 > 2 does not hold
+            state.Update(Frame, Frame);
+            Assert.Equal(state.GetScriptIdx("LESS"), state.CurrentScriptIdx);     // 2 < 3
+        }
+
+        [Fact]
+        public void ObjectCommandPlacesChildrenBehindInFrontOrAtAnOrder()
+        {
+            GameTaskService service = new GameTaskService();
+            CharacterState parent = Rules(service, "PARENT");
+            for (int i = 0; i < 3; i++) parent.Update(Frame, Frame);
+            Assert.Equal(new[] { 90, 110, 50 }, parent.ChildStatList.Select(c => c.Order));
+            Assert.All(parent.ChildStatList, c => Assert.Contains(c, service.activeObjects));
+        }
+
+        [Fact]
+        public void CollisionReactionJumpsAndSpawnsThenEndChangesTheScene()
+        {
+            GameTaskService service = new GameTaskService();
+            CharacterState state = Rules(service, "TOUCH");
+            state.Update(Frame, Frame);
+            state.CheckCollision(20, 20);
+            Assert.False(state.isHitCollision);
+            state.CheckCollision(5, 5);
+            state.Update(Frame, Frame);
+            Assert.Equal(state.GetScriptIdx("GONE"), state.CurrentScriptIdx);
+            Assert.Equal(2, service.activeObjects.Count);                         // the spawned child
+            state.Update(Frame, Frame);
+            state.Update(Frame, Frame);
+            Assert.EndsWith("NEXT", service.NextSceneName);
+            Assert.Empty(service.activeObjects);
         }
     }
 }

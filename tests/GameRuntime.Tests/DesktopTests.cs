@@ -270,5 +270,22 @@ namespace GameRuntime.Tests
             GameHarness.Frames(game, Settle);
             Assert.Equal(Prefix + "SCR_TITLE", Scene(player.SystemTask));
         }
+    
+        [Fact]
+        public void EscapeOnTheTitleRequestsTheSystemExit()
+        {
+            // The title's task is run by hand so the request can be read before GamePlayer ends the game with it.
+            bool asked = false;
+            GameHarness.Hold(Keys.Escape, () =>
+            {
+                for (int i = 0; i < 10 && !asked; i++)
+                {
+                    player.SystemTask.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
+                    asked = GameTaskService.VarSystem[25] == (int)SYS_INTERRUPT.REQ_SYSTEM_EXIT;
+                }
+            });
+            GameTaskService.VarSystem[25] = 0;
+            Assert.True(asked);
+        }
     }
 }

@@ -37,6 +37,14 @@ namespace GameRuntime.Tests
             }
         }
 
+        /// <summary>Holds a key down while the action runs.</summary>
+        public static void Hold(Keys key, System.Action action)
+        {
+            PressedKeys.Add(key);
+            try { action(); }
+            finally { PressedKeys.Remove(key); }
+        }
+
         /// <summary>Holds the keys down for one frame, then lets them go for another.</summary>
         public static void Press(Game game, params Keys[] keys)
         {
