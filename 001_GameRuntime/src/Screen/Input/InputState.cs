@@ -174,12 +174,14 @@ namespace Screen.Input
         /// </summary>
         public bool IsAdjustUp(PlayerIndex? controllingPlayer)
         {
-            return IsNew(Keys.PageUp, Buttons.LeftShoulder, controllingPlayer);
+            PlayerIndex playerIndex;
+            return IsNewButtonPress(Buttons.LeftShoulder, controllingPlayer, out playerIndex);
         }
 
         public bool IsAdjustDown(PlayerIndex? controllingPlayer)
         {
-            return IsNew(Keys.PageDown, Buttons.RightShoulder, controllingPlayer);
+            PlayerIndex playerIndex;
+            return IsNewButtonPress(Buttons.RightShoulder, controllingPlayer, out playerIndex);
         }
 
         /// <summary>
@@ -187,7 +189,8 @@ namespace Screen.Input
         /// </summary>
         public bool IsLngChange(PlayerIndex? controllingPlayer)
         {
-            return IsNew(Keys.F2, Buttons.Y, controllingPlayer);
+            PlayerIndex playerIndex;
+            return IsNewButtonPress(Buttons.Y, controllingPlayer, out playerIndex);
         }
 
         /// <summary>
