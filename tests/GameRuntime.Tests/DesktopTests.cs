@@ -18,8 +18,9 @@ namespace GameRuntime.Tests
         {
             // Game1 lists Content/Script/ from the working folder, as when started from its own folder.
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            GameHarness.OwnThread();
             Game = new Desktop::XnaGame.Game1();
-            Game.RunOneFrame();
+            GameHarness.Frame(Game);
             GameHarness.Activate(Game);
             for (int i = 0; i < 1000 && Player == null; i++)
             {

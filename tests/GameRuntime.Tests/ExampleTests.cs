@@ -16,8 +16,9 @@ namespace GameRuntime.Tests
 
         public ExampleFixture()
         {
+            GameHarness.OwnThread();
             Game = new ExampleGame();
-            Game.RunOneFrame();
+            GameHarness.Frame(Game);
             GameHarness.Activate(Game);
         }
 

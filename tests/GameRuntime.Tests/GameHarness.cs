@@ -22,9 +22,21 @@ namespace GameRuntime.Tests
 
         static readonly MethodInfo RunUIThreadWork = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
 
+        static readonly FieldInfo UIThreadId = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetField("_mainThreadId", BindingFlags.NonPublic | BindingFlags.Static);
+
+        /// <summary>
+        /// Makes the calling thread MonoGame's UI thread. The test runner may run one game's tests on another thread
+        /// than the last game's; graphics work from that thread would otherwise wait for the old one forever.
+        /// </summary>
+        public static void OwnThread()
+        {
+            UIThreadId.SetValue(null, System.Environment.CurrentManagedThreadId);
+        }
+
         /// <summary>One frame, with the graphics work that other threads left for this one, as Game.Run does.</summary>
         public static void Frame(Game game)
         {
+            OwnThread();
             game.RunOneFrame();
             RunUIThreadWork.Invoke(null, null);
         }

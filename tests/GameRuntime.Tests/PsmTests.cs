@@ -24,6 +24,7 @@ namespace GameRuntime.Tests
             {
                 // A game before this one may have left the language switched to English.
                 GameTaskService.IsJapanase = false;
+                GameHarness.OwnThread();
                 game = new Psm::XnaGame.Game1();
                 GameHarness.Frames(game, 3);              // the logo, then the load
                 GamePlayer player = game.Components.OfType<GamePlayer>().Single();
