@@ -22,7 +22,7 @@ namespace GameRuntime.Tests
             GameHarness.Activate(Game);
         }
 
-        /// <summary>The game is left to the process' end: disposing it shuts the sound device down for the next game.</summary>
+        /// <summary>The game is left to the process' end, as its window and sound device are.</summary>
         public void Dispose()
         {
         }

@@ -13,7 +13,10 @@ namespace GameRuntime.Tests
             get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
         }
 
-        /// <summary>Under Xvfb no window manager gives the window focus; a game only takes input when active.</summary>
+        /// <summary>
+        /// Under Xvfb no window manager gives the window focus, and another test process' window can take it; a game
+        /// only takes input and updates its player while active.
+        /// </summary>
         public static void Activate(Game game)
         {
             object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
@@ -37,6 +40,7 @@ namespace GameRuntime.Tests
         public static void Frame(Game game)
         {
             OwnThread();
+            Activate(game);
             game.RunOneFrame();
             RunUIThreadWork.Invoke(null, null);
         }

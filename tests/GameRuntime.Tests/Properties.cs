@@ -1,4 +1,4 @@
 using Xunit;
 
-// The games share one window and static state: run the tests one at a time.
+// The example game runs the tests: one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

@@ -22,8 +22,6 @@ namespace GameRuntime.Tests
             Directory.SetCurrentDirectory(root);
             try
             {
-                // A game before this one may have left the language switched to English.
-                GameTaskService.IsJapanase = false;
                 GameHarness.OwnThread();
                 game = new Psm::XnaGame.Game1();
                 GameHarness.Frames(game, 3);              // the logo, then the load

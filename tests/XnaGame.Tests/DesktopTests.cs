@@ -30,7 +30,7 @@ namespace GameRuntime.Tests
             GameHarness.Frames(Game, 2);
         }
 
-        /// <summary>The game is left to the process' end: disposing it shuts the sound device down for the next game.</summary>
+        /// <summary>The game is left to the process' end, as its window and sound device are.</summary>
         public void Dispose()
         {
         }
@@ -76,6 +76,7 @@ namespace GameRuntime.Tests
         /// <summary>Runs the game on for the given seconds in one-second steps.</summary>
         void Seconds(int seconds)
         {
+            GameHarness.Activate(game);
             for (int i = 0; i < seconds; i++)
             {
                 player.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1)));
