@@ -286,7 +286,12 @@ namespace GameRuntime.Tests
                     asked = GameTaskService.VarSystem[25] == (int)SYS_INTERRUPT.REQ_SYSTEM_EXIT;
                 }
             });
+            // Escape also confirmed the title's entry (GeroSelecter counts it): let that play out, then go back to the
+            // title, so the next test starts clean.
             GameTaskService.VarSystem[25] = 0;
+            GameHarness.Frames(game, Settle);
+            GameTaskService.VarSystem[25] = (int)SYS_INTERRUPT.REQ_GAME_EXIT;
+            GameHarness.Frames(game, Settle);
             Assert.True(asked);
         }
     }
