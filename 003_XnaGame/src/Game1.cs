@@ -216,13 +216,12 @@ namespace XnaGame
 			// タイトルを一度描画してから残りのリソースを読み込む
 			if(isLoading)
 			{
-				// The first Update only sets isLoading, so Draw shows the title once before this
-				// frame runs the slow resource load.
+				// Draw sets isLoading once it has shown the title, so the slow resource load runs
+				// on the Update after the first Draw.
 				isLoading = false;
 				LoadContent2();
 				isLoaded = true;
 			}
-			isLoading = true;
 
 		}
 
@@ -247,6 +246,7 @@ namespace XnaGame
 			spriteBatch.Begin();
 			spriteBatch.Draw(title_wakai, title_wakai_pos, null, Microsoft.Xna.Framework.Color.White, 0, title_wakai_org, title_wakai_scale, SpriteEffects.None, 0);
 			spriteBatch.End();
+			isLoading = true;
 
 		}
 

@@ -192,11 +192,13 @@ namespace GameRuntime
             {
                 if (SystemTask.IsPlaying)
                 {
-                    SystemTask.UpdateMouseClick(clickPosX, clickPosY);
+                    Point pos = ToRenderTarget(RenderTargetSystem);
+                    SystemTask.UpdateMouseClick(pos.X, pos.Y);
                 }
                 else if (this.GameTaskMain.IsPlaying)
                 {
-                    this.GameTaskMain.UpdateMouseClick(clickPosX, clickPosY);
+                    Point pos = ToRenderTarget(RenderTarget);
+                    this.GameTaskMain.UpdateMouseClick(pos.X, pos.Y);
                 }
             }
 
@@ -327,6 +329,15 @@ namespace GameRuntime
             this.SystemTask.Update(gameTime);
             // ゲームの更新
             this.GameTaskMain.Update(gameTime);
+        }
+
+        /// <summary>
+        /// クリック位置を、DRAW_REGION に引き伸ばして描くレンダーターゲット上の位置に変換する
+        /// </summary>
+        private Point ToRenderTarget(RenderTarget2D target)
+        {
+            return new Point((clickPosX - DRAW_REGION.X) * target.Width / DRAW_REGION.Width,
+                (clickPosY - DRAW_REGION.Y) * target.Height / DRAW_REGION.Height);
         }
 
         /// <summary>

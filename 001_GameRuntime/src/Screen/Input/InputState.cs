@@ -23,6 +23,14 @@ namespace Screen.Input
         int skipHoldFrames = 0;
 
         /// <summary>
+        /// 作成時の入力状態から始める（作成時に押されているキーは新しい押下にならない）
+        /// </summary>
+        public InputState()
+        {
+            Update();
+        }
+
+        /// <summary>
         /// 入力状態の更新
         /// </summary>
         public void Update()
