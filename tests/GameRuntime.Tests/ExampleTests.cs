@@ -18,8 +18,7 @@ namespace GameRuntime.Tests
         {
             GameHarness.OwnThread();
             Game = new ExampleGame();
-            GameHarness.Frame(Game);
-            GameHarness.Activate(Game);
+            GameHarness.Start(Game);
         }
 
         /// <summary>The game is left to the process' end, as its window and sound device are.</summary>
@@ -77,14 +76,14 @@ namespace GameRuntime.Tests
             int visits = game.Engine.Flags[250];
             Choose(0);
             Assert.IsType<ScriptScreen>(Top);
-            GameHarness.Frames(game, 30);
+            GameHarness.Frames(game, 100);
             Assert.StartsWith("Hello. This is the first story.", Message);
             Press(Keys.Enter);
             Press(Keys.Enter, 150);              // page out, then the effects run
             Assert.Equal("Which way?", Message);
             Press(Keys.Enter, 30);
             Press(Keys.Down);
-            Press(Keys.Enter, 30);               // branch: "Right"
+            Press(Keys.Enter, 60);               // branch: "Right"
             Assert.Equal(1, game.Engine.Flags[1]);
             Assert.Equal("You chose right.", Message);
             Press(Keys.Enter);
@@ -96,7 +95,7 @@ namespace GameRuntime.Tests
         }
 
         [Fact]
-        public void LogViewStopsTheScriptAndHideKeepsIt()
+        public void LogViewAndHiddenTextWindowHoldTheScriptUntilClosed()
         {
             Choose(0);
             GameHarness.Frames(game, 30);
@@ -106,10 +105,20 @@ namespace GameRuntime.Tests
             Assert.StartsWith("Hello.", Message);        // the log holds the script
             Press(Keys.L);
             Press(Keys.H);
+            Assert.True(IsTextHidden);
+            Press(Keys.Enter);
+            Press(Keys.Enter, 30);
+            Assert.StartsWith("Hello.", Message);        // so does the hidden text window
             Press(Keys.H);
+            Assert.False(IsTextHidden);
             Press(Keys.Enter);
             Press(Keys.Enter, 150);
             Assert.Equal("Which way?", Message);
+        }
+
+        bool IsTextHidden
+        {
+            get { return (bool)typeof(ScriptEngine).GetField("isHideText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(game.Engine); }
         }
 
         [Fact]
@@ -151,7 +160,7 @@ namespace GameRuntime.Tests
         public void CreditPlaysInDemoModeAndAnyKeyLeavesIt()
         {
             Choose(5);
-            GameHarness.Frames(game, 30);
+            GameHarness.Frames(game, 90);
             Assert.True(game.Engine.EnableDemoMode);
             Assert.Equal("Press a key to go back.", Message);
             Press(Keys.Enter, 60);
@@ -195,7 +204,7 @@ namespace GameRuntime.Tests
             game.ScreenManager.AddScreen(new ScenarioSelectScreen(game.Engine), null);
             GameHarness.Frames(game, 20);
             Press(Keys.Down);
-            Press(Keys.Enter, 40);
+            Press(Keys.Enter, 90);
             Assert.IsType<ScriptScreen>(Top);
             Assert.Equal("Sample scenario 2.", Message);
         }
@@ -217,7 +226,7 @@ namespace GameRuntime.Tests
                 Choose(1, 0);
                 for (int i = 0; i < 60 && tasks.Count == 0; i++) GameHarness.Frame(game);
                 Assert.Single(tasks);                    // VIB, 0.5 s
-                GameHarness.Frames(game, 40);
+                GameHarness.Frames(game, 60);
                 Assert.Empty(tasks);
                 Assert.Equal("example", fired);
                 Assert.Equal("Effects played.", Message);

@@ -1,5 +1,6 @@
 extern alias Desktop;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -14,20 +15,35 @@ namespace GameRuntime.Tests
         public Desktop::XnaGame.Game1 Game { get; private set; }
         public GamePlayer Player { get; private set; }
 
+        /// <summary>The scenes that the system task played from the start until the title, in order.</summary>
+        public List<string> StartScenes { get; private set; }
+
         public DesktopFixture()
         {
             // Game1 lists Content/Script/ from the working folder, as when started from its own folder.
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             GameHarness.OwnThread();
             Game = new Desktop::XnaGame.Game1();
-            GameHarness.Frame(Game);
-            GameHarness.Activate(Game);
+            GameHarness.Start(Game);
             for (int i = 0; i < 1000 && Player == null; i++)
             {
                 GameHarness.Frame(Game);
                 Player = Game.Components.OfType<GamePlayer>().FirstOrDefault();
             }
-            GameHarness.Frames(Game, 2);
+            StartScenes = new List<string>();
+            for (int i = 0; i < 1000 && !(StartScenes.LastOrDefault() ?? "").EndsWith("SCR_TITLE"); i++)
+            {
+                GameHarness.Frame(Game);
+                string scene = Scene(Player.SystemTask);
+                if (scene != null && scene != StartScenes.LastOrDefault()) StartScenes.Add(scene);
+            }
+        }
+
+        /// <summary>The scene a task plays: the data of its first object.</summary>
+        public static string Scene(GameTaskService task)
+        {
+            CharacterState first = task.activeObjects.FirstOrDefault();
+            return first == null ? null : task.Animations.First(a => a.Value == first.Data).Key;
         }
 
         /// <summary>The game is left to the process' end, as its window and sound device are.</summary>
@@ -42,11 +58,13 @@ namespace GameRuntime.Tests
     [Collection("Desktop")]
     public class DesktopTests
     {
+        readonly DesktopFixture fixture;
         readonly Desktop::XnaGame.Game1 game;
         readonly GamePlayer player;
 
         public DesktopTests(DesktopFixture fixture)
         {
+            this.fixture = fixture;
             game = fixture.Game;
             player = fixture.Player;
             Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = true;
@@ -60,11 +78,9 @@ namespace GameRuntime.Tests
 
         static string Prefix { get { return GameTaskService.IsJapanase ? "" : "ENG_"; } }
 
-        /// <summary>The scene a task plays: the data of its first object.</summary>
-        string Scene(GameTaskService task)
+        static string Scene(GameTaskService task)
         {
-            CharacterData data = task.activeObjects.First().Data;
-            return task.Animations.First(a => a.Value == data).Key;
+            return DesktopFixture.Scene(task);
         }
 
         void Press(Keys key, int framesAfter = Settle)
@@ -93,25 +109,35 @@ namespace GameRuntime.Tests
         [Fact]
         public void StartLoadsEveryScenePlaysStoryAndReachesTheTitle()
         {
-            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
-            GameTaskService.VarSystem[25] = 0;
             Assert.Contains("STORY", player.SystemTask.Animations.Keys);
             Assert.Contains("ENG_STORY", player.SystemTask.Animations.Keys);
-            Assert.Equal(Prefix + "SCR_TITLE", Scene(player.SystemTask));
-            Assert.True(player.SystemTask.IsPlaying);
-            Assert.False(player.GameTaskMain.IsPlaying);
+            Assert.Equal(new[] { Prefix + "STORY", Prefix + "SCR_TITLE" }, fixture.StartScenes);
         }
 
         [Fact]
-        public void TitleStartPlaysTheMainGameUntilTimeUpThenResult()
+        public void TitleStartPlaysTheMainGameUntilTimeUpAndResultKeepsTheBestScore()
         {
             ChooseOnTitle(1);
             Assert.True(player.GameTaskMain.IsPlaying);
             Assert.False(player.SystemTask.IsPlaying);
             Assert.IsType<GeroNeko>(player.GameTaskMain.GameState);
             Assert.Equal(Prefix + "GAME_01", Scene(player.GameTaskMain));
+            CharacterState neko = player.GameTaskMain.activeObjects.First(s => s.Data.Scripts[s.CurrentScriptIdx].Name == "GERONEKO");
+            CharacterState prey = player.GameTaskMain.activeObjects.First(s => s.Data.Scripts[s.CurrentScriptIdx].Name.StartsWith("Upet"));
+            GameHarness.Frames(game, 3);
+            prey.Position = neko.Position;
+            prey.CheckCollision(neko);
+            GameHarness.Frames(game, 40);
+            int score = GameTaskService.VarSystem[3];
+            Assert.True(score >= 10);
+            GameTaskService.VarSystem[4] = score - 1;
             Seconds(62);
             Assert.Equal(Prefix + "RESULT", Scene(player.GameTaskMain));
+            GameHarness.Frames(game, 3);
+            Assert.Equal(score, GameTaskService.VarSystem[4]);
+            Press(Keys.Enter);                        // any key: back to the title
+            Assert.Equal(Prefix + "SCR_TITLE", Scene(player.SystemTask));
+            Assert.True(player.SystemTask.IsPlaying);
         }
 
         [Fact]
@@ -131,34 +157,17 @@ namespace GameRuntime.Tests
         }
 
         [Fact]
-        public void PreyCaughtAddsScoreAndTheBestIsKeptAtResult()
-        {
-            ChooseOnTitle(1);
-            CharacterState neko = player.GameTaskMain.activeObjects.First(s => s.Data.Scripts[s.CurrentScriptIdx].Name == "GERONEKO");
-            CharacterState prey = player.GameTaskMain.activeObjects.First(s => s.Data.Scripts[s.CurrentScriptIdx].Name.StartsWith("Upet"));
-            GameHarness.Frames(game, 3);
-            prey.Position = neko.Position;
-            prey.CheckCollision(neko);
-            GameHarness.Frames(game, 40);
-            int score = GameTaskService.VarSystem[3];
-            Assert.True(score >= 10);
-            GameTaskService.VarSystem[4] = score - 1;
-            Seconds(62);
-            GameHarness.Frames(game, 3);
-            Assert.Equal(score, GameTaskService.VarSystem[4]);
-            Press(Keys.Enter);                        // any key: back to the title
-            Assert.Equal(Prefix + "SCR_TITLE", Scene(player.SystemTask));
-            Assert.True(player.SystemTask.IsPlaying);
-        }
-
-        [Fact]
         public void ArrangeModeLevelsUpThenTimesUpIntoBothBonusGamesThenResult()
         {
             ChooseOnTitle(0);
-            Assert.IsType<GeroNekoArange01>(player.GameTaskMain.GameState);
             Seconds(16);
             Assert.Equal(1, player.GameTaskMain.VarTask[18]);
-            Seconds(50);
+            GameTaskService.VarSystem[25] = (int)SYS_INTERRUPT.REQ_GAME_EXIT;
+            GameHarness.Frames(game, Settle);
+            ChooseOnTitle(0);                            // a second arrange game starts at level 0
+            Assert.IsType<GeroNekoArange01>(player.GameTaskMain.GameState);
+            Assert.Equal(0, player.GameTaskMain.VarTask[18]);
+            Seconds(66);
             GameHarness.Frames(game, 130);               // TIME UP is shown, then the bonus game
             Assert.IsType<GeroNekoBonusGame>(player.GameTaskMain.GameState);
             int score = GameTaskService.VarSystem[3];
@@ -263,16 +272,42 @@ namespace GameRuntime.Tests
         }
 
         [Fact]
-        public void ClickOnTheCreditBackButtonRunsItsReaction()
+        public void ReturnHeldOnCreditsStaysThere()
+        {
+            for (int i = 0; i < 3; i++) Press(Keys.Down, 1);
+            GameHarness.Hold(Keys.Enter, () => GameHarness.Frames(game, Settle));
+            Assert.Equal(Prefix + "CREDIT", Scene(player.SystemTask));
+            GameHarness.Frames(game, Settle);
+            Assert.Equal(Prefix + "CREDIT", Scene(player.SystemTask));
+        }
+
+        /// <summary>Clicks Credit's "Back" where the system screen (960x544, stretched into DRAW_REGION) draws it.</summary>
+        void ClickCreditBack()
         {
             ChooseOnTitle(3);
             Assert.Equal(Prefix + "CREDIT", Scene(player.SystemTask));
             CharacterState back = player.SystemTask.activeObjects.First(s => s.Data.Scripts[s.CurrentScriptIdx].Name == "【項目】BACK");
-            player.SystemTask.UpdateMouseClick((int)back.Position.X, (int)back.Position.Y);
+            Rectangle region = player.DRAW_REGION;
+            GameHarness.Click(game, region.X + ((int)back.Position.X + 10) * region.Width / 960, region.Y + ((int)back.Position.Y + 10) * region.Height / 544);
             GameHarness.Frames(game, Settle);
             Assert.Equal(Prefix + "SCR_TITLE", Scene(player.SystemTask));
         }
-    
+
+        [Fact]
+        public void ClickWhereCreditDrawsBackRunsItsReactionAlsoInTheSmallerView()
+        {
+            ClickCreditBack();
+            Press(Keys.R);
+            try
+            {
+                ClickCreditBack();
+            }
+            finally
+            {
+                Press(Keys.L);
+            }
+        }
+
         [Fact]
         public void EscapeOnTheTitleRequestsTheSystemExit()
         {

@@ -2,6 +2,8 @@ extern alias Psm;
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
 using Xunit;
 
 namespace GameRuntime.Tests
@@ -12,30 +14,24 @@ namespace GameRuntime.Tests
         static Psm::XnaGame.Game1 game;
 
         [Fact]
-        public void LoadingOnTheFirstFramesPlaysStoryInJapanese()
+        public void TheLogoIsDrawnFirstThenTheLoadPlaysStoryInJapanese()
         {
-            // PlayStation Mobile lays the application's files under Application/ and starts from the folder above.
-            string root = Path.Combine(Path.GetTempPath(), "psm-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(root);
-            Directory.CreateSymbolicLink(Path.Combine(root, "Application"), AppContext.BaseDirectory);
-            string before = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(root);
-            try
-            {
-                GameHarness.OwnThread();
-                game = new Psm::XnaGame.Game1();
-                GameHarness.Frames(game, 3);              // the logo, then the load
-                GamePlayer player = game.Components.OfType<GamePlayer>().Single();
-                GameHarness.Activate(game);
-                GameHarness.Frames(game, 3);
-                Assert.True(GameTaskService.IsJapanase);
-                Assert.DoesNotContain("ENG_STORY", player.SystemTask.Animations.Keys);
-                Assert.Same(player.SystemTask.Animations["STORY"], player.SystemTask.activeObjects.First().Data);
-            }
-            finally
-            {
-                Directory.SetCurrentDirectory(before);
-            }
+            // Started from 003's own build output, as the README starts it: PlayStation Mobile lays the application's
+            // files under Application/, its title location, and starts from the folder above.
+            string bin = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_XnaGame/bin"));
+            Directory.SetCurrentDirectory(bin);
+            typeof(TitleContainer).GetProperty("Location", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Path.Combine(bin, "Application"));
+            GameHarness.OwnThread();
+            game = new Psm::XnaGame.Game1();
+            GameHarness.Start(game);
+            GameHarness.Frame(game);                  // the logo
+            Assert.Empty(game.Components.OfType<GamePlayer>());
+            GameHarness.Frame(game);                  // then the load
+            GamePlayer player = game.Components.OfType<GamePlayer>().Single();
+            GameHarness.Frames(game, 3);
+            Assert.True(GameTaskService.IsJapanase);
+            Assert.DoesNotContain("ENG_STORY", player.SystemTask.Animations.Keys);
+            Assert.Same(player.SystemTask.Animations["STORY"], player.SystemTask.activeObjects.First().Data);
         }
     }
 }
