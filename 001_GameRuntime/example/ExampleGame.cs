@@ -88,7 +88,12 @@ namespace Example
             {
                 ScreenManager.RemoveScreen(screen);
             }
-            ScreenManager.AddScreen(new ScriptTitleScreen(Engine), null);
+            // The player who pressed start controls the screens, the vibration and the storage.
+            ScriptTitleScreen title = new ScriptTitleScreen(Engine);
+            title.ChangePlayer += ScreenManager.PlayerChanged;
+            title.ChangePlayer += vibration.PlayerChanged;
+            title.ChangePlayer += StrageManager.PlayerChanged;
+            ScreenManager.AddScreen(title, null);
         }
 
         static void AddMessages()

@@ -71,6 +71,17 @@ namespace GameRuntime.Tests
         }
 
         [Fact]
+        public void PressStartHandsThePlayerToTheScreensAndTheVibration()
+        {
+            VibrationManager vibration = game.Components.OfType<VibrationManager>().Single();
+            game.ScreenManager.ControllingPlayer = null;
+            vibration.ControllingPlayer = null;
+            Press(Keys.Enter, 15);
+            Assert.Equal(Microsoft.Xna.Framework.PlayerIndex.One, game.ScreenManager.ControllingPlayer);
+            Assert.Equal(Microsoft.Xna.Framework.PlayerIndex.One, vibration.ControllingPlayer);
+        }
+
+        [Fact]
         public void StartGamePlaysItsScriptBranchAndFlagsThenReturnsToTitle()
         {
             int visits = game.Engine.Flags[250];

@@ -210,7 +210,7 @@ namespace Script
                         Engine.IsTextWait = true;
                     }
 
-                    // AppendLine ends the text with a CR LF pair, so reaching it means every
+                    // AddMessage ends each line with a CR LF pair, so reaching it means every
                     // visible character has been shown.
                     if (curStrIdx >= Message.Length - 2)
                     {

@@ -26,7 +26,7 @@ namespace Script.Screen
 		public SaveData Config { get; set; }
 
 		/// <summary>
-		/// デモ・アトラクトデモを行うかどうか（※現在は処理定義なし）
+		/// デモ・アトラクトデモを行うかどうか
 		/// </summary>
 		public bool EnableDemoMode { get; set; }
 
