@@ -102,20 +102,20 @@ namespace GameRuntime.Tests
         [DllImport("libXtst.so.6")] static extern int XTestFakeButtonEvent(System.IntPtr display, uint button, bool isPress, ulong delay);
 
         /// <summary>
-        /// Clicks the left button at a point of the game's window, on the X display as a player's mouse does: pressed for
-        /// one frame, then let go for another.
+        /// Clicks the left button at a point of the game's window, on the X display as a player's mouse does: held for
+        /// five frames, then let go for five more, so that the display's events reach the game within them.
         /// </summary>
         public static void Click(Game game, int x, int y)
         {
             System.IntPtr display = XOpenDisplay(null);
             Rectangle window = game.Window.ClientBounds;
             XTestFakeMotionEvent(display, -1, window.X + x, window.Y + y, 0);
-            XTestFakeButtonEvent(display, 1, true, 0);
-            XSync(display, false);
-            Frame(game);
-            XTestFakeButtonEvent(display, 1, false, 0);
-            XSync(display, false);
-            Frame(game);
+            foreach (bool press in new[] { true, false })
+            {
+                XTestFakeButtonEvent(display, 1, press, 0);
+                XSync(display, false);
+                Frames(game, 5);
+            }
             XCloseDisplay(display);
         }
 
