@@ -242,15 +242,9 @@ namespace XnaGame
 
                 GameTaskService.VarSystem[4] = GamePlayer.LoadScore();
 
-                // Stays disabled while it is added to Components, then is enabled once it is in
-                // place.
+                // Stays disabled until Update has added it to Components on the game thread, then
+                // is enabled once it is in place.
                 gamePlayer.Enabled = false;
-
-                //ゲームループに渡してレンダリング開始。
-
-                this.Components.Add(gamePlayer);
-
-                gamePlayer.Enabled = true;
 
                 //ローディング終了
                 isLoaded = true;
@@ -270,6 +264,14 @@ namespace XnaGame
             // Read every frame so a purchase made while playing takes effect without a restart.
             GameTaskService.IsTrial = Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode;
 
+            //ゲームループに渡してレンダリング開始。
+            // Components is changed here, on the game thread, where no Update or Draw walks it.
+            if (isLoaded && !this.Components.Contains(gamePlayer))
+            {
+                this.Components.Add(gamePlayer);
+
+                gamePlayer.Enabled = true;
+            }
 
             base.Update(gameTime);
         }

@@ -104,5 +104,49 @@ namespace GameRuntime.Tests
             Assert.EndsWith("NEXT", service.NextSceneName);
             Assert.Empty(service.activeObjects);
         }
+
+        [Fact]
+        public void CommandsLeftUnsetAreSkipped()
+        {
+            GameTaskService service = new GameTaskService();
+            CharacterState state = Rules(service, "UNSET");
+            for (int i = 0; i < 3; i++) state.Update(Frame, Frame);   // BGM with no name, Ext with an unknown class
+            Assert.Single(service.activeObjects);
+            state.CheckCollision(5, 5);
+            state.Update(Frame, Frame);                                 // a go-to with no target moves nowhere
+            Assert.Equal(state.GetScriptIdx("UNSET"), state.CurrentScriptIdx);
+            Assert.Equal(4, state.CurrentCmdIdx);
+        }
+
+        [Fact]
+        public void AnEnglishSceneThatEmptiesWithNoNextSceneKeepsItsTaskPlaying()
+        {
+            GameTaskService.IsJapanase = false;
+            GameTaskService service = new GameTaskService();
+            Rules(service, "LESS");
+            for (int i = 0; i < 3; i++) service.Update(new Microsoft.Xna.Framework.GameTime(Frame, Frame));   // its script ends, then the scene
+            Assert.Empty(service.activeObjects);
+            Assert.True(service.IsPlaying);
+        }
+
+        [Fact]
+        public void AnimationShowsItsFirstPartForItsIntervalAndStopsOnAFinalEvent()
+        {
+            AnimationScript once = new AnimationScript("ONCE", false);
+            once.ScriptParts.Add(new ScriptImage("a", 100, Microsoft.Xna.Framework.Vector2.Zero));
+            once.ScriptParts.Add(new ScriptEvent("done"));
+            once.ScriptParts[1].FrameIndex = 1;                          // as SpriteScript numbers its parts
+            SpriteScript sprite = new SpriteScript();
+            sprite.Animations.Add("ONCE", once);
+            ScriptManager manager = new ScriptManager(sprite);
+            int fired = 0;
+            manager.AnimeNotice += (s, e) => fired++;
+            manager.FrameName = "ONCE";
+            manager.Update(Frame, Frame);
+            Assert.Equal(0, manager.FrameIndex);                         // part 0 waits its 100 ms
+            for (int i = 0; i < 6; i++) manager.Update(Frame, Frame);
+            Assert.Equal(1, fired);
+            Assert.False(manager.IsActive);
+        }
     }
 }

@@ -281,9 +281,52 @@ namespace GameRuntime.Tests
                 task.Update(new Microsoft.Xna.Framework.GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
             }
             Assert.Equal(new Microsoft.Xna.Framework.Vector2(300, 200), ((Script.DrawCommand)img).Position);
+            Assert.Equal(0, img.CompareTo(task.ParseScriptCmd("IMG,other,chara,0,0")));   // one Order: equal
+            Assert.Equal(0, img.CompareTo(img));
             game.ScreenManager.SpriteBatch.Begin();
             task.Draw(game.ScreenManager.SpriteBatch, null);
             game.ScreenManager.SpriteBatch.End();
+        }
+
+        [Fact]
+        public void AnImageAtHalfAlphaCoversHalfOfWhatLiesBelow()
+        {
+            TaskEngine task = new TaskEngine(Top, game.Content);
+            task.AddCommand(task.ParseScriptCmd("LOAD,chara,Texture/chara"));
+            task.AddCommand(task.ParseScriptCmd("IMG,hero,chara,100,100"));
+            task.AddCommand(task.ParseScriptCmd("COLOR,hero,1,1,1,0.5"));
+            for (int i = 0; i < 5; i++)
+            {
+                task.Update(new Microsoft.Xna.Framework.GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
+            }
+            Microsoft.Xna.Framework.Graphics.RenderTarget2D target = new Microsoft.Xna.Framework.Graphics.RenderTarget2D(game.GraphicsDevice, 200, 200);
+            game.GraphicsDevice.SetRenderTarget(target);
+            game.GraphicsDevice.Clear(new Microsoft.Xna.Framework.Color(128, 128, 128));
+            game.ScreenManager.SpriteBatch.Begin();
+            task.Draw(game.ScreenManager.SpriteBatch, null);
+            game.ScreenManager.SpriteBatch.End();
+            game.GraphicsDevice.SetRenderTarget(null);
+            Microsoft.Xna.Framework.Color[] pixel = new Microsoft.Xna.Framework.Color[1];
+            target.GetData(0, new Microsoft.Xna.Framework.Rectangle(100, 100, 1, 1), pixel, 0, 1);
+            Assert.InRange(pixel[0].R, 186, 198);                        // white half over grey 128: 192
+        }
+
+        [Fact]
+        public void NovelPausesAtItsMarkerWhenSkippedKeepsItsPageAndHoldsTheScriptsEnd()
+        {
+            game.ScreenManager.AddScreen(new ScriptScreen("Test/Novel", game.Engine), null);
+            GameHarness.Frames(game, 5);
+            Press(Keys.Enter);                                          // skip: the page runs up to the marker
+            Assert.EndsWith("Hello there", game.Engine.CurNovelMessage.ToString());
+            Press(Keys.Enter);                                          // on from the marker
+            Press(Keys.Enter);                                          // skip: the page fills to 22 lines
+            Assert.Equal(22, game.Engine.CurNovelMessage.ToString().Count(c => c == '\n'));
+            Press(Keys.Enter);
+            Press(Keys.Enter);                                          // the last page, read out
+            Assert.IsType<ScriptScreen>(Top);
+            Assert.EndsWith("L30\r\n", game.Engine.CurNovelMessage.ToString());
+            Press(Keys.Enter, 40);
+            Assert.IsNotType<ScriptScreen>(Top);
         }
     }
 }

@@ -178,7 +178,18 @@ namespace GameRuntime.Tests
             Seconds(4);
             Assert.Equal(score + 30, GameTaskService.VarSystem[3]);
             GameHarness.Frames(game, 130);
-            Assert.IsType<GeroNekoBonusGame2>(player.GameTaskMain.GameState);
+            GeroNekoBonusGame2 bonus2 = Assert.IsType<GeroNekoBonusGame2>(player.GameTaskMain.GameState);
+            neko = player.GameTaskMain.activeObjects.First(s => s.Data.Scripts[s.CurrentScriptIdx].Name == "GERONEKO");
+            GameHarness.Press(game, Keys.Left);
+            Assert.Equal(Microsoft.Xna.Framework.Graphics.SpriteEffects.FlipHorizontally, neko.SpriteEffects);
+            GameHarness.Press(game, Keys.Right);
+            Assert.Equal(Microsoft.Xna.Framework.Graphics.SpriteEffects.None, neko.SpriteEffects);
+            score = GameTaskService.VarSystem[3];
+            CharacterState prey = player.GameTaskMain.AddObject(bonus2.Data, bonus2.GetScriptIdx("Upet03"), 0);
+            GameHarness.Frames(game, 2);
+            prey.Position = neko.Position;
+            GameHarness.Frames(game, 40);                // any of the five prey is caught
+            Assert.Equal(score + 10, GameTaskService.VarSystem[3]);
             Seconds(52);
             GameHarness.Frames(game, 130);
             Assert.Equal(Prefix + "RESULT", Scene(player.GameTaskMain));

@@ -124,11 +124,10 @@ namespace GameRuntime
 			// 読み込み
 			var sound = contentManager.Load<XnAudio.SoundEffect>(contentName);
 			// The first registration of an alias wins. A duplicate alias is ignored even though
-			// its content is still loaded.
-			var newInstance = sound.CreateInstance();
+			// its content is still loaded, and gets no instance.
 			if (!audioManager.soundBank.ContainsKey(alias))
 			{
-				audioManager.soundBank.Add(alias, newInstance);
+				audioManager.soundBank.Add(alias, sound.CreateInstance());
 				audioManager.soundEffects.Add(alias, sound);
 			}
 		}

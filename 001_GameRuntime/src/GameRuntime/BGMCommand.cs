@@ -28,12 +28,15 @@ namespace GameRuntime
         /// <param name="stat">ステータス</param>
         public override bool UpdateState(CharacterState stat)
         {
-            // An empty name or "STOP" stops the music before PlayMusic is called with that name.
-            if (this.BGMName == string.Empty || this.BGMName == "STOP")
+            // A missing or empty name, or "STOP", stops the music; any other name is played.
+            if (string.IsNullOrEmpty(this.BGMName) || this.BGMName == "STOP")
             {
                 AudioManager.StopMusic();
             }
-            AudioManager.PlayMusic(this.BGMName);
+            else
+            {
+                AudioManager.PlayMusic(this.BGMName);
+            }
             return true;
         }
 

@@ -118,9 +118,9 @@ namespace GameRuntime
         public void Reaction(CharacterState stat)
         {
             // GO TO動作
-            if (this.IsGoTo)
+            // A go-to with no target set moves nowhere.
+            if (this.IsGoTo && this.GoToObject != null)
             {
-                // With IsGoTo set, GoToObject must not be null or this line throws.
                 stat.CurrentScriptIdx = this.GoToObject.ScriptIdx;
                 stat.CurrentCmdIdx = this.GoToObject.CommandIdx;
             }

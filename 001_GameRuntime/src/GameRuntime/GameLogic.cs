@@ -188,6 +188,8 @@ namespace GameRuntime
 
             // タイプ取得
             Type type = Type.GetType(ExtClassName);
+            // A class that cannot be found spawns nothing either.
+            if (type == null) return false;
 
             // タイプからインスタンス生成
             CharacterState character = (CharacterState)Activator.CreateInstance(type);

@@ -470,11 +470,12 @@ namespace GameRuntime
         {
 
             CharacterData characterTable = null;
-            // The stream is not closed here; the file is read by the XML serializer as
-            // CharacterData.
-            System.IO.Stream stream = TitleContainer.OpenStream(fileName);
-            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(CharacterData));
-            characterTable = (CharacterData)serializer.Deserialize(stream);
+            // The file is read by the XML serializer as CharacterData, and closed after.
+            using (System.IO.Stream stream = TitleContainer.OpenStream(fileName))
+            {
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(CharacterData));
+                characterTable = (CharacterData)serializer.Deserialize(stream);
+            }
             return characterTable;
         }
 

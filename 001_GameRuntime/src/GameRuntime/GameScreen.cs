@@ -227,10 +227,9 @@ namespace GameRuntime
             #endregion
 
             #region ウサギと毒 生成 更新
-            // nextSporn starts at zero, so the first prey spawns on the first frame. The cap uses
-            // <=, which allows MaxUpetAmount + 1 prey in total. Prey are never removed from the
-            // list.
-            if (nextSporn.TotalSeconds <= 0 && uPets.Count <= GeroConstArange.MaxUpetAmount)
+            // nextSporn starts at zero, so the first prey spawns on the first frame. The cap allows
+            // MaxUpetAmount prey in total. Prey are never removed from the list.
+            if (nextSporn.TotalSeconds <= 0 && uPets.Count < GeroConstArange.MaxUpetAmount)
             {
                 nextSporn = new TimeSpan(0, 0, 0, 0, GeroConstArange.NextSporn);
 
@@ -250,9 +249,9 @@ namespace GameRuntime
                 nextSporn -= gameTime.ElapsedGameTime;
             }
 
-            // The first hazard waits the full NextSpornAry interval of 30 s. The <= check allows
-            // MaxAryAmount + 1 hazards.
-            if (nextSpornAry.TotalSeconds <= 0 && arys.Count <= GeroConstArange.MaxAryAmount)
+            // The first hazard waits the full NextSpornAry interval of 30 s, and at most
+            // MaxAryAmount hazards are made.
+            if (nextSpornAry.TotalSeconds <= 0 && arys.Count < GeroConstArange.MaxAryAmount)
             {
                 nextSpornAry = new TimeSpan(0, 0, 0, 0, GeroConstArange.NextSpornAry);
 

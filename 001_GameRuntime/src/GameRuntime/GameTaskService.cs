@@ -48,9 +48,9 @@ namespace GameRuntime
 		static bool isTrial = false;
 		public string NextSceneName
 		{
-			// A non-Japanese build reads scene names with an "ENG_" prefix. An empty name becomes
-			// "ENG_", so the IsNullOrEmpty check in Update never sees it as empty.
-			get { return IsJapanase ? nextSceneName : "ENG_" + nextSceneName; }
+			// A non-Japanese build reads scene names with an "ENG_" prefix. An empty name stays
+			// empty, so the IsNullOrEmpty check in Update sees that no scene is asked for.
+			get { return IsJapanase || string.IsNullOrEmpty(nextSceneName) ? nextSceneName : "ENG_" + nextSceneName; }
 			set { nextSceneName = value; }
 		}
 		ContentManager content;

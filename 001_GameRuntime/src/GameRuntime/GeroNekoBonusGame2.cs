@@ -208,9 +208,8 @@ namespace GameRuntime
 			{
 				CharacterState _toCheck = Service.activeObjects[i];
 
-				// Only Upet01 items are hit-tested here. Items spawned from the other Upet scripts
-				// are not checked in this loop.
-				if (_toCheck.CurrentScriptIdx == chikuwaScrIdx)
+				// Items spawned from any of the Upet01 to Upet05 scripts are hit-tested here.
+				if (_toCheck.Data.Scripts[_toCheck.CurrentScriptIdx].Name.StartsWith("Upet0"))
 				{
 					_toCheck.CheckCollision(player);
 				}
@@ -258,7 +257,7 @@ namespace GameRuntime
 				input.IsButtonPress(Buttons.LeftThumbstickLeft, null, out trgIndex))
 			{
 				movePower += new Vector2(-moveSpeed, 0);
-				player.SpriteEffects = SpriteEffects.None;
+				player.SpriteEffects = SpriteEffects.FlipHorizontally;
 			}
 			if (input.IsKeyPress(Keys.Right, null, out trgIndex) ||
 				input.IsKeyPress(Keys.D, null, out trgIndex) ||

@@ -62,7 +62,7 @@ namespace GameRuntime
         /// </summary>
         private string frameName;
         /// <summary>
-        /// Setting the name restarts the animation at part 0 and primes the timer with that part's
+        /// Setting the name restarts the animation at part 0 and restarts the timer on that part's
         /// interval. The name must already be a key in Animations and the animation must have at
         /// least one part, or the setter throws.
         /// </summary>
@@ -76,10 +76,9 @@ namespace GameRuntime
                 FrameIndex = 0;
                 var part = Animation.ScriptParts[FrameIndex];
                 frameChangeInterval = part.FrameChangeInterval;
-                // Starting the timer at the full interval makes the first Update after a name
-                // change reach the interval check at once, so part 0's wait is already counted as
-                // elapsed.
-                frameChangeTimer = frameChangeInterval;
+                // The timer starts at zero, so part 0 is shown for its whole interval before the
+                // first timed advance.
+                frameChangeTimer = TimeSpan.Zero;
             }
         }
         /// <summary>
@@ -194,8 +193,8 @@ namespace GameRuntime
                     if (FrameIndex > Animation.ScriptParts.Count)
                         FrameIndex = 0;
                     // A part's Update returning true asks to move on at once, so several instant
-                    // parts can run within one call.
-                    while (Animation.ScriptParts[FrameIndex].Update(this, elapsed, totalTime))
+                    // parts can run within one call, until a non-looping animation stops.
+                    while (IsActive && Animation.ScriptParts[FrameIndex].Update(this, elapsed, totalTime))
                     {
                         ProcessNextFrame();
                     }
@@ -205,7 +204,7 @@ namespace GameRuntime
                     // Any exception from the indexing or from a part's Update restarts from part
                     // 0. An exception thrown again here is not caught and leaves Update.
                     FrameIndex = 0;
-                    while (Animation.ScriptParts[FrameIndex].Update(this, elapsed, totalTime))
+                    while (IsActive && Animation.ScriptParts[FrameIndex].Update(this, elapsed, totalTime))
                     {
                         ProcessNextFrame();
                     }

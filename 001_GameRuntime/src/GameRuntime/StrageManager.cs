@@ -42,7 +42,9 @@ namespace GameRuntime
                 if (!Guide.IsVisible)
                 {
                     device = null;
-                    StorageDevice.BeginShowSelector(playerIndex, GetDevice, null);
+                    IAsyncResult result = StorageDevice.BeginShowSelector(playerIndex, GetDevice, null);
+                    // The selector completes asynchronously; its device is read once it has.
+                    result.AsyncWaitHandle.WaitOne();
                     isWaitSuccess = true;
                 }
             }

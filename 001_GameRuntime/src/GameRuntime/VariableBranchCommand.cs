@@ -62,7 +62,7 @@ namespace GameRuntime
         {
             base.UpdateState(stat);
             // ランダム生成
-            int randVal = rand.Next(-CalcValueRand, CalcValueRand);
+            int randVal = rand.Next(-System.Math.Abs(CalcValueRand), System.Math.Abs(CalcValueRand) + 1);
             // 計算値決定
             int value1 = this.Variable1.GetValue(stat);
             int value2 = 0;             

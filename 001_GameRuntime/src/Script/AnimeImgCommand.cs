@@ -97,7 +97,7 @@ namespace Script
         public override void Draw(SpriteBatch sb)
         {
             // Alpha is fade times colour alpha: TransitionPosition 0.25 with A 255 gives 0.75.
-            // Multiplying Color by alpha scales all four channels.
+            // It scales all four channels of the colour taken as opaque, so its alpha counts once.
             float alpha = (1 - this.TransitionPosition) * (this.Color.A/255f);
 
             Vector2 org;
@@ -108,7 +108,7 @@ namespace Script
                 
                 // 描画
                 this.animation.Draw(sb,
-                    this.Position, this.Color * alpha, this.Rotation,
+                    this.Position, new Color(this.Color.R, this.Color.G, this.Color.B) * alpha, this.Rotation,
                     org, this.Scale, this.SpriteEffect, 0);
             }
             catch (Exception ex)

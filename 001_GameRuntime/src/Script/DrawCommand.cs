@@ -225,6 +225,8 @@ namespace Script
             #region エフェクト更新処理
             if (EffectCommands.Count > 0)
             {
+                // The head of these kinds runs here, and not again in the pass below.
+                EffectCommand head = EffectCommands[0];
                 // A wait at the head only runs its own timer and blocks everything behind it until
                 // it finishes.
                 if (EffectCommands[0] is WaitCommand)
@@ -260,6 +262,10 @@ namespace Script
                 {
                     EffectCommands[0].Update(gameTime);
                 }
+                else
+                {
+                    head = null;
+                }
                 // The list is copied because effect updates may add to or remove from
                 // EffectCommands while it is walked.
                 effectToUpdate.Clear();
@@ -275,11 +281,12 @@ namespace Script
                 bool bExecTransOn = false;
                 bool bExecTransOff = false;
                 // Each pass stops at the first wait; before it, only the first effect of each kind
-                // runs, so two moves run one after the other. Other kinds run every time, and so a
-                // head effect of those kinds runs twice this frame.
+                // runs, so two moves run one after the other. Other kinds run every time, but a
+                // head effect of those kinds has already run this frame.
                 foreach (EffectCommand ic in effectToUpdate)
                 {
                     if (ic is WaitCommand) break;
+                    if (ic == head) continue;
                     if (ic is MoveCommand && bExecMove == false) { ic.Update(gameTime); bExecMove = true; continue; }
                     if (ic is ScaleCommand && bExecScale == false) { ic.Update(gameTime); bExecScale = true; continue; }
                     if (ic is RotateCommand && bExecRotate == false) { ic.Update(gameTime); bExecRotate = true; continue; }

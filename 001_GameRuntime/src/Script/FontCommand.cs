@@ -55,10 +55,10 @@ namespace Script
             SpriteFont sprite = Engine.Font;
             // Origin at half the measured size, so Position is the text's centre and rotation and
             // scale turn around it. Alpha fades with the transition, and the color's own alpha is
-            // kept.
+            // kept, applied once to the color taken as opaque.
             Vector2 scenter = sprite.MeasureString(repName) / 2f;
             float a = (1.0f - TransitionPosition) * ((float)Color.A / 255.0f);
-            sb.DrawString(sprite, repName, Position, Color * a, Rotation, scenter, Scale, SpriteEffect, 0.0f);
+            sb.DrawString(sprite, repName, Position, new Color(Color.R, Color.G, Color.B) * a, Rotation, scenter, Scale, SpriteEffect, 0.0f);
         }
 
         /// <summary>

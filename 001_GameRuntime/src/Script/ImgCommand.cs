@@ -20,7 +20,8 @@ namespace Script
 		public override void Draw(SpriteBatch sb)
 		{
 			// This combines the transition fade with the colour's own alpha. For example,
-			// TransitionPosition 0.25 with A 255 gives 0.75.
+			// TransitionPosition 0.25 with A 255 gives 0.75. It scales the colour taken as opaque,
+			// so the colour's alpha counts once.
 			float alpha = (1f - TransitionPosition) * (this.Color.A / 255f);
 
 			// レンダリングターゲットを表示
@@ -33,7 +34,7 @@ namespace Script
 					texture,
 					this.Position,
 					null,
-					this.Color * alpha,
+					new Color(this.Color.R, this.Color.G, this.Color.B) * alpha,
 					this.Rotation,
 					center,
 					this.Scale,
@@ -56,7 +57,7 @@ namespace Script
 							texture,
 							this.Position,
 							null,
-							this.Color * alpha,
+							new Color(this.Color.R, this.Color.G, this.Color.B) * alpha,
 							this.Rotation,
 							center,
 							this.Scale,
@@ -73,7 +74,7 @@ namespace Script
 							imgset.Texture,
 							this.Position,
 							srcRect,
-							this.Color * alpha,
+							new Color(this.Color.R, this.Color.G, this.Color.B) * alpha,
 							this.Rotation,
 							center,
 							this.Scale,

@@ -168,6 +168,7 @@ namespace Script
                     InitGameRetry();
                     Flags[16] = 0;
                     IsPaused = true;
+                    State = InnerState.ACTIVE;
                     
                     break;
                 case InnerState.GAMEOVER:

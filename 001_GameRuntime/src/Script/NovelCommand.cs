@@ -61,6 +61,7 @@ namespace Script
             stringTransision = 0;
             curColNum = 0;
             curStrIdx = 0;
+            curStrIdxLine = 0;
             state = MessageState.Active;
             // Copying keeps orgMessage intact while this run reads through Message.
             Message = new StringBuilder();
@@ -287,11 +288,13 @@ namespace Script
                 // ﾒｯｾｰｼﾞ送り待ち:               次ﾍﾟｰｼﾞﾒｯｾｰｼﾞ表示
                 case MessageState.NextPage:
                     {
-                        // Logs the finished page and starts an empty buffer for the next one.
+                        // Logs the finished page and starts an empty buffer for the next one, which
+                        // counts its 22 lines from zero.
                         state = MessageState.Active;
                         Engine.IsTextWait = false;
                         Engine.MessageLogged(Engine.CurNovelMessage.ToString());
                         Engine.CurNovelMessage = new StringBuilder();
+                        curColNum = 0;
                     }
                     break;
                 // 最終行送り待ち:               再生終了
@@ -303,15 +306,13 @@ namespace Script
                     }
                     break;
             }
-            // The next page counts its 22 lines from zero.
             stringTransision = 0;
-            curColNum = 0;
         }
 
         /// <summary>
         /// Applies the same per-character rules as Update without the timer, stopping at 22 lines
-        /// or the end of the text. Returns EndMessage once every character is consumed, otherwise
-        /// NextPage with the line count reset.
+        /// or the end of the text. Returns EndMessage once every character is consumed, Pause
+        /// after a backquote, otherwise NextPage with the line count reset.
         /// </summary>
         private MessageState MessageSkip()
         {
@@ -385,6 +386,11 @@ namespace Script
                 }
                 curStrIdx++;
                 curStrIdxLine++;
+                // A backquote stops here as it does in Update, and Skip resumes after it.
+                if (state == MessageState.Pause)
+                {
+                    return MessageState.Pause;
+                }
                 if (curStrIdx > Message.Length - 1)
                 {
                     return MessageState.EndMessage;

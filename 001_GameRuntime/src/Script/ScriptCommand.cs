@@ -294,9 +294,8 @@ namespace Script
             {
                 return 1;
             }
-            // The extra -1 means two commands with equal Order compare as less than each other, so
-            // the ordering is not symmetric for ties.
-            return Order - ((ScriptCommand)obj).Order - 1;
+            // Two commands with equal Order compare as equal.
+            return Order - ((ScriptCommand)obj).Order;
         }
 
         #endregion

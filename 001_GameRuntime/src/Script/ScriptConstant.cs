@@ -319,6 +319,6 @@ namespace Script
         /// <summary>
         /// 演算子-入力-待機
         /// </summary>
-        public const int FLAG_INPUT_WAIT = 20;
+        public const int FLAG_INPUT_WAIT = 21;
     }
 }

@@ -617,7 +617,8 @@ namespace Script
             }
 
             // スクリプトファイルを全て読み終わっていてエフェクトの再生も無い場合は終了させる
-            if (curCmdIdx >= scriptCommands.Count && IsWaitEffectEnd == false)
+            // A message still waiting for the player stops the reading, and so holds the end too.
+            if (curCmdIdx >= scriptCommands.Count && IsWaitEffectEnd == false && IsNextRead)
             {
                 Exit();
             }

@@ -30,13 +30,14 @@ namespace Script
             try
             {
                 // The expression is the second token. If that token is missing, the error is shown
-                // and exp stays null.
+                // and exp is left empty.
                 exp = command[1];
             }
             catch (Exception ex)
             {
                 ShowScriptError();
                 Console.WriteLine(ex);
+                exp = string.Empty;
             }
         }
 
@@ -69,7 +70,10 @@ namespace Script
             }
             catch (Exception e)
             {
+                // A line that cannot be evaluated is dropped, so the script goes on.
                 Console.WriteLine(e);
+                Erase();
+                base.Update(gameTime);
                 return;
             }
 

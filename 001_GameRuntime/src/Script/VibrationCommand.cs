@@ -33,7 +33,7 @@ namespace Script
                 if (initCommand.Length >= 4)
                 {
                     leftMoter = float.Parse(initCommand[3], CultureInfo.InvariantCulture);
-                    rightMoter = float.Parse(initCommand[4], CultureInfo.InvariantCulture);
+                    rightMoter = initCommand.Length >= 5 ? float.Parse(initCommand[4], CultureInfo.InvariantCulture) : 1;
                 }
                 else
                 {

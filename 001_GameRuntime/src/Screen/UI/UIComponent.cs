@@ -394,8 +394,10 @@ namespace Screen.UI
             {
                 item.OffsetPos = Position;
                 // Overrides each child's own fade with the container's position before the child
-                // updates, so children never fade on their own schedule.
+                // updates, so children never fade on their own schedule; an exiting container
+                // takes its children out with it.
                 item.TransitionPosition = TransitionPosition;
+                item.IsExiting = IsExiting;
                 item.Update(gameTime, isFocused);
             }
         }
