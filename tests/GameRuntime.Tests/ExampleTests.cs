@@ -276,6 +276,7 @@ namespace GameRuntime.Tests
             ScriptCommand img = task.ParseScriptCmd("IMG,hero,chara,100,100");
             task.AddCommand(img);
             task.AddCommand(task.ParseScriptCmd("MOVE,hero,300,200,0.5"));
+            task.AddCommand(task.ParseScriptCmd("COLOR,hero,1,1,1,0.5"));
             for (int i = 0; i < 40; i++)
             {
                 task.Update(new Microsoft.Xna.Framework.GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
@@ -283,23 +284,7 @@ namespace GameRuntime.Tests
             Assert.Equal(new Microsoft.Xna.Framework.Vector2(300, 200), ((Script.DrawCommand)img).Position);
             Assert.Equal(0, img.CompareTo(task.ParseScriptCmd("IMG,other,chara,0,0")));   // one Order: equal
             Assert.Equal(0, img.CompareTo(img));
-            game.ScreenManager.SpriteBatch.Begin();
-            task.Draw(game.ScreenManager.SpriteBatch, null);
-            game.ScreenManager.SpriteBatch.End();
-        }
-
-        [Fact]
-        public void AnImageAtHalfAlphaCoversHalfOfWhatLiesBelow()
-        {
-            TaskEngine task = new TaskEngine(Top, game.Content);
-            task.AddCommand(task.ParseScriptCmd("LOAD,chara,Texture/chara"));
-            task.AddCommand(task.ParseScriptCmd("IMG,hero,chara,100,100"));
-            task.AddCommand(task.ParseScriptCmd("COLOR,hero,1,1,1,0.5"));
-            for (int i = 0; i < 5; i++)
-            {
-                task.Update(new Microsoft.Xna.Framework.GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
-            }
-            Microsoft.Xna.Framework.Graphics.RenderTarget2D target = new Microsoft.Xna.Framework.Graphics.RenderTarget2D(game.GraphicsDevice, 200, 200);
+            Microsoft.Xna.Framework.Graphics.RenderTarget2D target = new Microsoft.Xna.Framework.Graphics.RenderTarget2D(game.GraphicsDevice, 400, 300);
             game.GraphicsDevice.SetRenderTarget(target);
             game.GraphicsDevice.Clear(new Microsoft.Xna.Framework.Color(128, 128, 128));
             game.ScreenManager.SpriteBatch.Begin();
@@ -307,8 +292,8 @@ namespace GameRuntime.Tests
             game.ScreenManager.SpriteBatch.End();
             game.GraphicsDevice.SetRenderTarget(null);
             Microsoft.Xna.Framework.Color[] pixel = new Microsoft.Xna.Framework.Color[1];
-            target.GetData(0, new Microsoft.Xna.Framework.Rectangle(100, 100, 1, 1), pixel, 0, 1);
-            Assert.InRange(pixel[0].R, 186, 198);                        // white half over grey 128: 192
+            target.GetData(0, new Microsoft.Xna.Framework.Rectangle(300, 200, 1, 1), pixel, 0, 1);
+            Assert.InRange(pixel[0].R, 186, 198);                        // white at half alpha over grey 128: 192
         }
 
         [Fact]

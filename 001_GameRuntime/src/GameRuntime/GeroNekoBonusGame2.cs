@@ -209,7 +209,7 @@ namespace GameRuntime
 				CharacterState _toCheck = Service.activeObjects[i];
 
 				// Items spawned from any of the Upet01 to Upet05 scripts are hit-tested here.
-				if (_toCheck.Data.Scripts[_toCheck.CurrentScriptIdx].Name.StartsWith("Upet0"))
+				if (_toCheck.Data.Scripts[_toCheck.CurrentScriptIdx].Name.StartsWith("Upet0", StringComparison.Ordinal))
 				{
 					_toCheck.CheckCollision(player);
 				}

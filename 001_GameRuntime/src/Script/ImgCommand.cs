@@ -23,6 +23,7 @@ namespace Script
 			// TransitionPosition 0.25 with A 255 gives 0.75. It scales the colour taken as opaque,
 			// so the colour's alpha counts once.
 			float alpha = (1f - TransitionPosition) * (this.Color.A / 255f);
+			Color color = new Color(this.Color.R, this.Color.G, this.Color.B) * alpha;
 
 			// レンダリングターゲットを表示
 			if (this.DrawName == RENDER_TRG)
@@ -34,7 +35,7 @@ namespace Script
 					texture,
 					this.Position,
 					null,
-					new Color(this.Color.R, this.Color.G, this.Color.B) * alpha,
+					color,
 					this.Rotation,
 					center,
 					this.Scale,
@@ -57,7 +58,7 @@ namespace Script
 							texture,
 							this.Position,
 							null,
-							new Color(this.Color.R, this.Color.G, this.Color.B) * alpha,
+							color,
 							this.Rotation,
 							center,
 							this.Scale,
@@ -74,7 +75,7 @@ namespace Script
 							imgset.Texture,
 							this.Position,
 							srcRect,
-							new Color(this.Color.R, this.Color.G, this.Color.B) * alpha,
+							color,
 							this.Rotation,
 							center,
 							this.Scale,
